@@ -80,6 +80,8 @@ public class RewardedVideoController : MonoBehaviour {
 	private void Awake() {
 		Instance = this;
 
+		if (clearPrefsOnStart) PlayerPrefs.DeleteAll();
+
 		AdMob.OnRewardedVideoShown += PlaySuccess;
 
 		AdMob.OnRewardedVideoShown += CloseRewardDialog;
