@@ -7,7 +7,7 @@ using UnityEngine;
 /// </summary>
 public class Scene
 {
-    public readonly List<GameObject> objects = new List<GameObject>();
+    readonly List<GameObject> objects = new List<GameObject>();
     readonly List<GameObject> scripted = new List<GameObject>();
 
     public LabSelect select;
