@@ -128,6 +128,7 @@ public class LabGame : MonoBehaviour
         screenTexture.Apply();
 
         byte[] dataToSave = screenTexture.EncodeToPNG();
+        Destroy(screenTexture);
 
         // The name has one-second resolution. The 1 s wait below keeps two captures from sharing a
         // name, which would make File.Move throw.
@@ -136,24 +137,27 @@ public class LabGame : MonoBehaviour
         string path = Application.persistentDataPath;
         string writeDestination = System.IO.Path.Combine(path, fileName);
 
-        System.IO.File.WriteAllBytes(writeDestination, dataToSave);
+        try {
+            System.IO.File.WriteAllBytes(writeDestination, dataToSave);
 
-        string moveDestination = pathStart + "/" + productName;
-        if (!System.IO.Directory.Exists(moveDestination)) {
-            System.IO.Directory.CreateDirectory(moveDestination);
+            string moveDestination = pathStart + "/" + productName;
+            if (!System.IO.Directory.Exists(moveDestination)) {
+                System.IO.Directory.CreateDirectory(moveDestination);
+            }
+
+            System.IO.File.Move(writeDestination, moveDestination + "/" + fileName);
+
+            MakeToast("Capture image at " + moveDestination);
+
+            // Realtime wait ignores timeScale. It keeps the UI hidden and blocks re-capture for one
+            // second.
+            yield return new WaitForSecondsRealtime(1f);
         }
+        finally {
+            isProcessing = false;
 
-        System.IO.File.Move(writeDestination, moveDestination + "/" + fileName);
-
-        MakeToast("Capture image at " + moveDestination);
-
-        // Realtime wait ignores timeScale. It keeps the UI hidden and blocks re-capture for one
-        // second.
-        yield return new WaitForSecondsRealtime(1f);
-
-        isProcessing = false;
-
-        SwitchOffObjects(true);
+            SwitchOffObjects(true);
+        }
     }
 
     void MakeToast(string message) {

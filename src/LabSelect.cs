@@ -63,8 +63,8 @@ public class LabSelect : MonoBehaviour
         else
             menuIndex--;
 
-        menuItems[menuIndex].parentContainer.SetActive(true);
         menuItems[prevMenuIndex].parentContainer.SetActive(false);
+        menuItems[menuIndex].parentContainer.SetActive(true);
     }
 
     public void SwitchRightParent()
@@ -76,8 +76,8 @@ public class LabSelect : MonoBehaviour
         else
             menuIndex++;
 
-        menuItems[menuIndex].parentContainer.SetActive(true);
         menuItems[prevMenuIndex].parentContainer.SetActive(false);
+        menuItems[menuIndex].parentContainer.SetActive(true);
     }
 
     public void SwitchLeftChild()

@@ -25,6 +25,8 @@ namespace UnityEngine
             return copy;
         }
 
+        public static void Destroy(Object obj) { }
+
         public static T[] FindObjectsOfType<T>() where T : class
         {
             return GameObject.all.Where(obj => obj.activeSelf).Select(obj => obj.GetComponent<T>()).Where(found => found != null).ToArray();

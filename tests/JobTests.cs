@@ -104,6 +104,11 @@ public class JobTests : IDisposable
         Scene scene = new Scene();
         string folder = "/mnt/sdcard/Pictures/Lab";
         string[] before = Directory.Exists(folder) ? Directory.GetFiles(folder) : new string[0];
+        string blocked = "/mnt/sdcard/Pictures/" + (scene.game.productName = Path.GetFileName(Application.persistentDataPath));
+        File.Create(blocked).Close();
+        Assert.Throws<IOException>(() => Program.Press(scene, "capture"));
+        File.Delete(blocked);
+        scene.game.productName = "Lab";
         Press(scene, "capture", "capture");
         string[] made = Directory.GetFiles(folder).Except(before).ToArray();
         Assert.Equal(2, made.Length);
