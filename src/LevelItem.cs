@@ -32,8 +32,8 @@ public class LevelItem
         else
             childrenIndex--;
 
-        childrenItems[childrenIndex].SetActive(true);
         childrenItems[prevChildrenIndex].SetActive(false);
+        childrenItems[childrenIndex].SetActive(true);
     }
 
     public void SwitchRight()
@@ -45,7 +45,7 @@ public class LevelItem
         else
             childrenIndex++;
 
-        childrenItems[childrenIndex].SetActive(true);
         childrenItems[prevChildrenIndex].SetActive(false);
+        childrenItems[childrenIndex].SetActive(true);
     }
 }
