@@ -134,8 +134,7 @@ public class LabGame : MonoBehaviour
         // name, which would make File.Move throw.
         string fileName = productName + "_" + System.DateTime.Now.ToString("yyyy-MM-dd-HHmmss") + ".png";
 
-        string path = Application.persistentDataPath;
-        string writeDestination = System.IO.Path.Combine(path, fileName);
+        string writeDestination = System.IO.Path.Combine(Application.persistentDataPath, fileName);
 
         try {
             System.IO.File.WriteAllBytes(writeDestination, dataToSave);
@@ -162,8 +161,7 @@ public class LabGame : MonoBehaviour
 
     void MakeToast(string message) {
         GameObject toast = NGUITools.AddChild(toastContainer, toastPrefab);
-        var toastComp = toast.GetComponent<Toast>();
-        toastComp.SetText(message);
+        toast.GetComponent<Toast>().SetText(message);
     }
 
     private void SwitchOffObjects(bool active) {
@@ -199,9 +197,8 @@ public class LabGame : MonoBehaviour
     }
 
     public void SliderChange() {
-        float value = widthSlider.value;
         // Maps the 0–1 slider value to sizes 2–102, e.g. 0.5 → 52.
-        int brushSize = 2 + (int)(value * 100);
+        int brushSize = 2 + (int)(widthSlider.value * 100);
         Instance.SendMessage("SetBrushSize", brushSize);
     }
 }
